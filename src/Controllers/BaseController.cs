@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using Unity_MVC6.Business.HtmlHelperExtension;
+using static Unity_MVC6.Business.HtmlHelperExtension;
 
 namespace Unity_MVC6.Controllers
 {

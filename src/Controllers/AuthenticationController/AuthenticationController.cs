@@ -54,6 +54,7 @@ namespace Unity_MVC6.Controllers
 
                 //Session id associated with this cookie is replaced with a new one
                 SessionIDManager Manager = new SessionIDManager();
+                Manager.Initialize();
                 Manager.RemoveSessionID(System.Web.HttpContext.Current);
                 string newID = Manager.CreateSessionID(System.Web.HttpContext.Current);
                 bool isAdded = true, isRedir = true;

@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Security;
 using Unity_MVC6.Models;
-using Unity_MVC6.Models.Repository;
+using static Unity_MVC6.Models.Repository;
 using WebMatrix.WebData;
 
 namespace Unity_MVC6.Controllers

@@ -414,6 +414,228 @@ namespace Unity_MVC6.Models
     }    
     #endregion
 
+    #region Authentication
+
+    public class LoginModel
+    {
+        [Required(ErrorMessage = "Required")]
+        [Display(Name = "Username")]
+        public string Username { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        [DataType(DataType.Password)]
+        [Display(Name = "Password")]
+        public string Password { get; set; }
+    }
+
+    public class AuthenticationModel
+    {
+        public LoginModel LoginModel { get; set; }
+    }
+
+    #endregion
+
+    #region Administration
+
+    public class UserGridModel
+    {
+        public int UserId { get; set; }
+        public string LastName { get; set; }
+        public string FirstName { get; set; }
+        public string Email { get; set; }
+        public string Role { get; set; }
+        public string Status { get; set; }
+    }
+
+    public class AddUserModel
+    {
+        public string Username { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Email { get; set; }
+        public bool Active { get; set; }
+        public int SelectedRole { get; set; }
+        public List<webpages_Roles> RoleList { get; set; }
+    }
+
+    public class EditUserModel
+    {
+        public int UserId { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Email { get; set; }
+        public bool Active { get; set; }
+        public int SelectedRole { get; set; }
+        public List<webpages_Roles> RoleList { get; set; }
+    }
+
+    public class PracticeGridModel
+    {
+        public int PracticeId { get; set; }
+        public string Practice { get; set; }
+        public string Status { get; set; }
+    }
+
+    public class AddPracticeModel
+    {
+        public string Practice { get; set; }
+        public bool HasMenB { get; set; }
+        public bool Active { get; set; }
+    }
+
+    public class EditPracticeModel
+    {
+        public int PracticeId { get; set; }
+        public string Practice { get; set; }
+        public bool HasMenB { get; set; }
+        public bool Active { get; set; }
+    }
+
+    public class ProviderGridModel
+    {
+        public int ProviderId { get; set; }
+        public string LastName { get; set; }
+        public string FirstName { get; set; }
+        public string Practice { get; set; }
+        public string Status { get; set; }
+    }
+
+    public class EditProviderModel
+    {
+        public int ProviderId { get; set; }
+        public int SelectedPractice { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Title { get; set; }
+        public string AddressLine1 { get; set; }
+        public string AddressLine2 { get; set; }
+        public string City { get; set; }
+        public int SelectedState { get; set; }
+        public string Zip { get; set; }
+        public string WorkPhone { get; set; }
+        public string Email { get; set; }
+        public bool Active { get; set; }
+        public List<Practice> PracticeList { get; set; }
+        public List<State> StateList { get; set; }
+    }
+
+    public class SurveyAdministrationModel
+    {
+        public string Email { get; set; }
+    }
+
+    #endregion
+
+    #region Surveys
+
+    public class SurveyModel
+    {
+        public List<Practice> PracticeList { get; set; }
+        public List<SurveyAge> AgeList { get; set; }
+        public List<Provider> ProviderList { get; set; }
+
+        public int SelectedPractice { get; set; }
+        public int SelectedProvider { get; set; }
+        public int SelectedAge { get; set; }
+    }
+
+    public class SurveyGridModel
+    {
+        public int SurveyCodeId { get; set; }
+        public string User { get; set; }
+        public string Practice { get; set; }
+        public string Provider { get; set; }
+        public int SurveyCode { get; set; }
+        public string SurveyAge { get; set; }
+        public string ProviderStatus { get; set; }
+        public string PatientStatus { get; set; }
+    }
+
+    public class DualDemographicsModel
+    {
+        public int SurveyCodeId { get; set; }
+        public int SurveyAgeId { get; set; }
+        public string SurveyAge { get; set; }
+
+        public List<Gender> GenderList { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public int SelectedParentGender { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        [StringLength(2, ErrorMessage = "Must 2 characters or less")]
+        public string ParentAge { get; set; }
+
+        public bool ParentAfricanAmericanorBlack { get; set; }
+        public bool ParentAmericanIndianorAlaskaNative { get; set; }
+        public bool ParentAsian { get; set; }
+        public bool ParentHispanicorLatino { get; set; }
+        public bool ParentWhite { get; set; }
+        public bool ParentNativeHawaiianorotherPacificIslander { get; set; }
+        public bool ParentOther { get; set; }
+
+        [StringLength(50, ErrorMessage = "Must 50 characters or less")]
+        public string ParentOtherExplanation { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public int SelectedChildGender { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        [StringLength(2, ErrorMessage = "Must 2 characters or less")]
+        public string ChildAge { get; set; }
+
+        public bool ChildAfricanAmericanorBlack { get; set; }
+        public bool ChildAmericanIndianorAlaskaNative { get; set; }
+        public bool ChildAsian { get; set; }
+        public bool ChildHispanicorLatino { get; set; }
+        public bool ChildWhite { get; set; }
+        public bool ChildNativeHawaiianorotherPacificIslander { get; set; }
+        public bool ChildOther { get; set; }
+
+        [StringLength(50, ErrorMessage = "Must 50 characters or less")]
+        public string ChildOtherExplanation { get; set; }
+    }
+
+    public class ProviderContactInfoModel
+    {
+        public List<Practice> PracticeList { get; set; }
+        public List<State> StateList { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public int SelectedPractice { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string FirstName { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string LastName { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string Title { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string AddressLine1 { get; set; }
+
+        public string AddressLine2 { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string City { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public int SelectedState { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string Zip { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string WorkPhone { get; set; }
+
+        [Required(ErrorMessage = "Required")]
+        public string Email { get; set; }
+    }
+
+    #endregion
+
     public class KeyValuePair
     {
         public int Key { get; set; }

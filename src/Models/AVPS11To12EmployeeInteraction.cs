@@ -1,0 +1,17 @@
+namespace Unity_MVC6.Models
+{
+    using System;
+    
+    public partial class AVPS11To12EmployeeInteraction
+    {
+        public int AVPS11To12EmployeeInteractionId { get; set; }
+        public int ProviderId { get; set; }
+        public int AVPSEmployeeTypeId { get; set; }
+        public int AVPSInteractionTypeId { get; set; }
+        public bool Active { get; set; }
+        public System.DateTime CreatedOn { get; set; }
+        public string CreatedBy { get; set; }
+        public Nullable<System.DateTime> ModifiedOn { get; set; }
+        public string ModifiedBy { get; set; }
+    }
+}

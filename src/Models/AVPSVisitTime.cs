@@ -1,0 +1,15 @@
+namespace Unity_MVC6.Models
+{
+    using System;
+    
+    public partial class AVPSVisitTime
+    {
+        public int AVPSVisitTimeId { get; set; }
+        public string AVPSVisitTime1 { get; set; }
+        public bool Active { get; set; }
+        public System.DateTime CreatedOn { get; set; }
+        public string CreatedBy { get; set; }
+        public Nullable<System.DateTime> ModifiedOn { get; set; }
+        public string ModifiedBy { get; set; }
+    }
+}

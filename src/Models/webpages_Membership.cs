@@ -1,0 +1,6 @@
+namespace Unity_MVC6.Models
+{
+    public partial class webpages_Membership
+    {
+    }
+}
