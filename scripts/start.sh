@@ -9,6 +9,9 @@ PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9000}
 run=${RUN_DIR:-$top/.run}
 mkdir -p "$run"
+if [ ! -f "$app/bin/Unity_MVC6.dll" ] || [ ! -d "$app/node_modules" ]; then
+  (cd "$app" && npm ci --no-audit --no-fund && dotnet build Unity_MVC6.csproj)
+fi
 cat > "$run/nginx.conf" <<CONF
 daemon off;
 pid $run/nginx.pid;
