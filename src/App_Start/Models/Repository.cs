@@ -256,7 +256,6 @@ namespace Unity_MVC6.Models
                 ErrorMessage = String.Empty;
                 try
                 {
-                    InboundProvider.Active = true;
                     InboundProvider.CreatedBy = WebSecurity.CurrentUserName;
                     InboundProvider.CreatedOn = DateTime.Now;
                     u.Providers.Add(InboundProvider);
