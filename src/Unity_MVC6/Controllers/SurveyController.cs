@@ -3034,14 +3034,7 @@ namespace Unity_MVC6.Controllers
                         throw new Exception(strError);
                     }
                 }
-                else
-                {
-                    InboundModel.AVPSVisitTimeList = Models.Repository.GetAll.AVPSVisitTimes(Status.Active, out strError);
-                    InboundModel.AVPSGenderDifferenceList = Models.Repository.GetAll.AVPSGenderDifferences(Status.Active, out strError);
-                    InboundModel.AVPSGenderLikelihoodList = Models.Repository.GetAll.AVPSGenderLikelihoods(Status.Active, out strError);
-
-                    return View("AVPSSurvey/AVPS11To12WellVisit", InboundModel);
-                }
+                else throw new Exception("Invalid Model");
 
                 ModelState.Clear();
                 AVPS16M.AVPSVisitTimeList = Models.Repository.GetAll.AVPSVisitTimes(Status.Active, out strError);
