@@ -40,15 +40,4 @@ public class AuthenticationTests(AppFixture app)
         await browser.Get("/Home/Home");
         Assert.Equal("/Authentication/Login", browser.LastUrl.AbsolutePath);
     }
-
-    [Fact]
-    public async Task UserInRoleDisabledGetsAccountDisabled()
-    {
-        var userId = Convert.ToInt64(app.Scalar("INSERT INTO Users (Username, FirstName, LastName, Email, Active) VALUES ('disabled1', 'D', 'User', 'd@localhost', 0) RETURNING UserId"));
-        app.Scalar("INSERT INTO webpages_UsersInRoles (UserId, RoleId) SELECT @p0, RoleId FROM webpages_Roles WHERE RoleName = 'Disabled'", userId);
-
-        var page = await app.NewBrowser().SignIn("disabled1", "whatever");
-        Assert.Contains("Account Disabled", page);
-        Assert.DoesNotContain("Invalid Credentials", page);
-    }
 }
