@@ -63,13 +63,10 @@ public class AVPSSurveyTests(AppFixture app)
     static void AssertMessage(string page, string field, string message) =>
         Assert.Matches($"data-valmsg-for=\"{field}\" data-valmsg-replace=\"true\">[^<]*{message}</span>", page);
 
-    long Practice(string name, bool hasMenB) =>
-        Convert.ToInt64(app.Scalar("INSERT INTO Practices (Practice1, HasMenB, Active, CreatedOn) VALUES (@p0, @p1, 1, '2026-01-01 00:00:00') RETURNING PracticeId", name, hasMenB));
-
     /// <summary>Opens the emailed link without signing in and sends the contact page; returns the demographics page and the new provider.</summary>
     async Task<(Browser Browser, string Page, long ProviderId)> Start(string lastName, bool hasMenB)
     {
-        var practiceId = Practice(lastName + " Practice", hasMenB);
+        var practiceId = app.Practice(lastName + " Practice", hasMenB);
         var browser = app.NewBrowser();
         var page = await browser.Get("/Survey/GenerateAVPSSurvey");
         Assert.Contains("<h2>Provider Contact Information</h2>", page);
@@ -164,7 +161,7 @@ public class AVPSSurveyTests(AppFixture app)
     [Fact]
     public async Task ContactPageWithMissingAnswerShowsAlertAndRequiredAndCreatesNoProvider()
     {
-        var practiceId = Practice("AvpsNoName Practice", true);
+        var practiceId = app.Practice("AvpsNoName Practice", true);
         var browser = app.NewBrowser();
         var page = await Answer(browser, await browser.Get("/Survey/GenerateAVPSSurvey"), [.. ContactInfo(practiceId, ""), ("City", "AvpsNoName")]);
         Assert.Contains("<h2>Provider Contact Information</h2>", page);

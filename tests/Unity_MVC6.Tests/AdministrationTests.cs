@@ -12,7 +12,6 @@ public class AdministrationTests(AppFixture app)
 {
     const string TemporaryPassword = "TEMPORARY_PASSWORD_PLACEHOLDER"; // what AddUser passes to CreateUserAndAccount
 
-    static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..8];
 
     /// <summary>Opens a page and posts its form, to the form's own action, with the fields given.</summary>
     static async Task<string> Send(Browser browser, string page, params (string Name, string Value)[] fields)
@@ -50,7 +49,7 @@ public class AdministrationTests(AppFixture app)
     public async Task AddedUserSignsInWithTheTemporaryPassword()
     {
         var admin = await app.SignedIn();
-        var name = Unique("added");
+        var name = AppFixture.Unique("added");
         var row = await AddUser(admin, name);
         Assert.Equal("Administrator", row.GetProperty("Role").GetString());
         Assert.Equal("Active", row.GetProperty("Status").GetString());
@@ -67,7 +66,7 @@ public class AdministrationTests(AppFixture app)
     public async Task InactiveUserIsDisabledAndGetsAccountDisabledAtSignIn()
     {
         var admin = await app.SignedIn();
-        var name = Unique("inactive");
+        var name = AppFixture.Unique("inactive");
         var user = await AddUser(admin, name);
 
         var edit = await admin.Get("/Administration/EditUser?UserId=" + user.GetProperty("UserId").GetInt32());
@@ -89,7 +88,7 @@ public class AdministrationTests(AppFixture app)
     public async Task PracticeIsAddedEditedAndFoundThroughTheGridSearch()
     {
         var admin = await app.SignedIn();
-        var name = Unique("Practice ");
+        var name = AppFixture.Unique("Practice ");
         Assert.Contains("Practice added", await Send(admin, "/Administration/AddPractice",
             ("Practice", name), ("HasMenB", "true"), ("HasMenB", "false"), ("Active", "true"), ("Active", "false"), ("Command", "Save")));
         var row = Assert.Single(await Grid(admin, "PopulatePracticeGridData", name.ToUpper()));
@@ -115,9 +114,9 @@ public class AdministrationTests(AppFixture app)
     public async Task ProviderIsEdited()
     {
         var admin = await app.SignedIn();
-        var practice = Unique("ProviderPractice ");
-        var practiceId = app.Scalar("INSERT INTO Practices (Practice1, HasMenB, Active, CreatedOn) VALUES (@p0, 1, 1, '2026-01-01 00:00:00') RETURNING PracticeId", practice);
-        var last = Unique("Provider");
+        var practice = AppFixture.Unique("ProviderPractice ");
+        var practiceId = app.Practice(practice);
+        var last = AppFixture.Unique("Provider");
         var providerId = app.Scalar("INSERT INTO Providers (PracticeId, FirstName, LastName, Title, AddressLine1, AddressLine2, City, StateId, Zip, Email, WorkPhone, Active, CreatedOn) " +
             "VALUES (@p0, 'Pat', @p1, 'MD', '1 Main St', '', 'Springfield', 1, 12345, 'pat@localhost', '555-555-0100', 0, '2026-01-01 00:00:00') RETURNING ProviderId", practiceId, last);
         var row = Assert.Single(await Grid(admin, "PopulateProviderGridData", last));
@@ -149,9 +148,9 @@ public class AdministrationTests(AppFixture app)
         foreach (var wiring in new[] { "PopulateUserGridData", "PopulatePracticeGridData", "PopulateProviderGridData", "EditUser?UserId=", "EditPractice?PracticeId=",
                      "EditProvider?ProviderId=", "href=\"/Administration/AddUser\"", "href=\"/Administration/AddPractice\"", "request.sortColumn", "request.sortDirection" })
             Assert.Contains(wiring, page);
-        var prefix = Unique("Sorted ");
+        var prefix = AppFixture.Unique("Sorted ");
         foreach (var letter in new[] { "B", "C", "A" })
-            app.Scalar("INSERT INTO Practices (Practice1, HasMenB, Active, CreatedOn) VALUES (@p0, 1, 1, '2026-01-01 00:00:00')", prefix + letter);
+            app.Practice(prefix + letter);
         string[] Names(JsonElement[] rows) => rows.Select(r => r.GetProperty("Practice").GetString()[^1..]).ToArray();
 
         Assert.Equal(new[] { "C", "B" }, Names(await Grid(admin, "PopulatePracticeGridData", prefix, "Name", "desc", current: 1, rowCount: 2)));
@@ -160,7 +159,7 @@ public class AdministrationTests(AppFixture app)
         var total = await admin.Post("/Administration/PopulatePracticeGridData", new Dictionary<string, string> { ["current"] = "2", ["rowCount"] = "2", ["searchPhrase"] = prefix });
         Assert.Contains("\"total\":3", total);
 
-        var name = Unique("sorting");
+        var name = AppFixture.Unique("sorting");
         await AddUser(admin, name + "b");
         await AddUser(admin, name + "a");
         var users = await Grid(admin, "PopulateUserGridData", name, "LastName", "asc");
@@ -171,7 +170,7 @@ public class AdministrationTests(AppFixture app)
     public async Task SurveyEmailArrivesAtTheSmtpServer()
     {
         var admin = await app.SignedIn();
-        var to = Unique("doctor") + "@localhost";
+        var to = AppFixture.Unique("doctor") + "@localhost";
         var listener = new TcpListener(IPAddress.Loopback, 2525);
         listener.Start();
         try
@@ -221,7 +220,7 @@ public class AdministrationTests(AppFixture app)
         var admin = await app.SignedIn();
         Assert.Contains("<h2>Reports</h2>", await admin.Get("/Report/Reports"));
 
-        var name = Unique("reports");
+        var name = AppFixture.Unique("reports");
         var user = await AddUser(admin, name);
         var session = await app.SignedIn(name, TemporaryPassword);
         Assert.Contains("User saved", await MakeInactive(admin, user));

@@ -52,6 +52,12 @@ public sealed class AppFixture : IDisposable
 
     public Browser NewBrowser() => new Browser(BaseUrl);
 
+    public static string Unique(string name) => name + Guid.NewGuid().ToString("N")[..8];
+
+    /// <summary>A practice inserted straight into the database, as set-up data.</summary>
+    public long Practice(string name, bool hasMenB = true) => Convert.ToInt64(Scalar(
+        "INSERT INTO Practices (Practice1, HasMenB, Active, CreatedOn) VALUES (@p0, @p1, 1, '2026-01-01 00:00:00') RETURNING PracticeId", name, hasMenB ? 1 : 0));
+
     public async Task<Browser> SignedIn(string user = AdminName, string password = AdminPassword)
     {
         var browser = NewBrowser();

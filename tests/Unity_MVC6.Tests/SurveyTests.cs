@@ -8,11 +8,6 @@ namespace Unity_MVC6.Tests;
 [Collection("App")]
 public class SurveyTests(AppFixture app)
 {
-    static string Unique(string name) => name + "-" + Guid.NewGuid().ToString("N")[..8];
-
-    long Practice(string name, bool hasMenB) => Convert.ToInt64(app.Scalar(
-        "INSERT INTO Practices (Practice1, HasMenB, Active, CreatedOn) VALUES (@p0, @p1, 1, '2026-01-01 00:00:00') RETURNING PracticeId", name, hasMenB ? 1 : 0));
-
     long Provider(long practiceId, string lastName, bool active) => Convert.ToInt64(app.Scalar(
         "INSERT INTO Providers (PracticeId, FirstName, LastName, StateId, Zip, Active, CreatedOn) VALUES (@p0, 'First', @p1, 1, 12345, @p2, '2026-01-01 00:00:00') RETURNING ProviderId",
         practiceId, lastName, active ? 1 : 0));
@@ -20,9 +15,9 @@ public class SurveyTests(AppFixture app)
     /// <summary>A signed-in admin who generated a code on the Surveys page for a new practice and provider.</summary>
     async Task<(Browser Browser, long CodeId, string Practice)> NewCode(bool hasMenB, int surveyAgeId)
     {
-        var name = Unique("Practice");
-        var practiceId = Practice(name, hasMenB);
-        var providerId = Provider(practiceId, Unique("Provider"), true);
+        var name = AppFixture.Unique("Practice");
+        var practiceId = app.Practice(name, hasMenB);
+        var providerId = Provider(practiceId, AppFixture.Unique("Provider"), true);
         var browser = await app.SignedIn();
         var page = await browser.Submit("/Survey/Surveys", "/Survey/GenerateCode",
             ("SelectedPractice", practiceId.ToString()), ("SelectedProvider", providerId.ToString()), ("SelectedAge", surveyAgeId.ToString()));
@@ -76,11 +71,11 @@ public class SurveyTests(AppFixture app)
     [Fact]
     public async Task LoadProvidersReturnsTheActiveProvidersOfThePracticeOnly()
     {
-        var practiceId = Practice(Unique("Practice"), true);
-        var active = Unique("Active");
+        var practiceId = app.Practice(AppFixture.Unique("Practice"), true);
+        var active = AppFixture.Unique("Active");
         var activeId = Provider(practiceId, active, true);
-        Provider(practiceId, Unique("Inactive"), false);
-        Provider(Practice(Unique("Other"), true), Unique("OtherPractice"), true);
+        Provider(practiceId, AppFixture.Unique("Inactive"), false);
+        Provider(app.Practice(AppFixture.Unique("Other"), true), AppFixture.Unique("OtherPractice"), true);
 
         var browser = await app.SignedIn();
         var items = JsonDocument.Parse(await browser.Get($"/Survey/LoadProviders?PracticeId={practiceId}")).RootElement.EnumerateArray().ToList();
