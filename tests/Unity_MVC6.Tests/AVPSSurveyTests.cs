@@ -1,6 +1,4 @@
-using System.Net;
 using System.Text.Json;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Unity_MVC6.Tests;
@@ -44,22 +42,6 @@ public class AVPSSurveyTests(AppFixture app)
     static string[] Pairs(params string[] members) =>
         members.SelectMany(m => Interactions.Select((_, i) => $"{Array.IndexOf(StaffNames, m) + 1}-{i + 1}")).ToArray();
 
-    /// <summary>Posts the page's form to its action with its hidden fields (token, ProviderId, HasMenB, unticked boxes) and the answers,
-    /// each of which must be a field of the page.</summary>
-    static async Task<string> Answer(Browser browser, string page, params (string Name, string Value)[] answers)
-    {
-        var action = Regex.Match(page, "<form action=\"([^\"]*)\"").Groups[1].Value;
-        var fields = new Dictionary<string, string>();
-        foreach (Match hidden in Regex.Matches(page, "<input [^>]*name=\"([^\"]*)\" type=\"hidden\" value=\"([^\"]*)\""))
-            fields.TryAdd(hidden.Groups[1].Value, WebUtility.HtmlDecode(hidden.Groups[2].Value));
-        foreach (var (name, value) in answers)
-        {
-            Assert.Contains($"name=\"{name}\"", page);
-            fields[name] = value;
-        }
-        return await browser.Post(action, fields);
-    }
-
     static void AssertMessage(string page, string field, string message) =>
         Assert.Matches($"data-valmsg-for=\"{field}\" data-valmsg-replace=\"true\">[^<]*{message}</span>", page);
 
@@ -70,7 +52,7 @@ public class AVPSSurveyTests(AppFixture app)
         var browser = app.NewBrowser();
         var page = await browser.Get("/Survey/GenerateAVPSSurvey");
         Assert.Contains("<h2>Provider Contact Information</h2>", page);
-        page = await Answer(browser, page, ContactInfo(practiceId, lastName));
+        page = await browser.Answer(page, ContactInfo(practiceId, lastName));
         Assert.Contains("<h2>About You</h2>", page);
         var providerId = Convert.ToInt64(app.Scalar("SELECT ProviderId FROM Providers WHERE LastName = @p0", lastName));
         Assert.Contains($"name=\"ProviderId\" type=\"hidden\" value=\"{providerId}\"", page);
@@ -82,15 +64,15 @@ public class AVPSSurveyTests(AppFixture app)
     static async Task<List<string>> Walk(Browser browser, string page, bool menB, string[] staff11, string[] staff16)
     {
         var pages = new List<string> { page };
-        pages.Add(page = await Answer(browser, page, Demographics));
+        pages.Add(page = await browser.Answer(page, Demographics));
         Assert.Contains("<h2>Age Goals</h2>", page);
-        pages.Add(page = await Answer(browser, page, AgeGoals(menB)));
+        pages.Add(page = await browser.Answer(page, AgeGoals(menB)));
         Assert.Contains("<h2>Discussing Vaccines</h2>", page);
-        pages.Add(page = await Answer(browser, page, Discussion(menB)));
+        pages.Add(page = await browser.Answer(page, Discussion(menB)));
         Assert.Contains("<h2>The 11-12 Year Old Well Visit</h2>", page);
-        pages.Add(page = await Answer(browser, page, [.. WellVisit11, .. Staff(staff11)]));
+        pages.Add(page = await browser.Answer(page, [.. WellVisit11, .. Staff(staff11)]));
         Assert.Contains("<h2>The 16 Year Old Well Visit</h2>", page);
-        pages.Add(await Answer(browser, page, [.. WellVisit16(menB), .. Staff(staff16)]));
+        pages.Add(await browser.Answer(page, [.. WellVisit16(menB), .. Staff(staff16)]));
         return pages;
     }
 
@@ -163,7 +145,7 @@ public class AVPSSurveyTests(AppFixture app)
     {
         var practiceId = app.Practice("AvpsNoName Practice", true);
         var browser = app.NewBrowser();
-        var page = await Answer(browser, await browser.Get("/Survey/GenerateAVPSSurvey"), [.. ContactInfo(practiceId, ""), ("City", "AvpsNoName")]);
+        var page = await browser.Answer(await browser.Get("/Survey/GenerateAVPSSurvey"), [.. ContactInfo(practiceId, ""), ("City", "AvpsNoName")]);
         Assert.Contains("<h2>Provider Contact Information</h2>", page);
         Assert.Contains("alert-danger", page);
         AssertMessage(page, "LastName", "Required");
@@ -177,45 +159,45 @@ public class AVPSSurveyTests(AppFixture app)
         var (browser, page, providerId) = await Start("AvpsMissing", true);
         long Count(string table) => (long)app.Scalar($"SELECT COUNT(*) FROM {table} WHERE ProviderId = @p0", providerId);
 
-        page = await Answer(browser, page, [.. Demographics, ("Asian", "false"), ("Other", "false")]);
+        page = await browser.Answer(page, [.. Demographics, ("Asian", "false"), ("Other", "false")]);
         Assert.Contains("<h2>About You</h2>", page);
         AssertMessage(page, "RaceValidation", "Required");
-        page = await Answer(browser, page, [.. Demographics, ("OtherExplanation", "")]);
+        page = await browser.Answer(page, [.. Demographics, ("OtherExplanation", "")]);
         AssertMessage(page, "OtherExplanation", "Required");
         Assert.Equal(0L, Count("AVPSDemographics") + Count("ProviderRaces"));
-        page = await Answer(browser, page, Demographics);
+        page = await browser.Answer(page, Demographics);
 
-        page = await Answer(browser, page, [.. AgeGoals(true), ("MAgeGoal_MenB", ""), ("FAgeGoal_Tdap", "")]);
+        page = await browser.Answer(page, [.. AgeGoals(true), ("MAgeGoal_MenB", ""), ("FAgeGoal_Tdap", "")]);
         Assert.Contains("<h2>Age Goals</h2>", page);
         AssertMessage(page, "MAgeGoal_MenB", "Required");
         AssertMessage(page, "FAgeGoal_Tdap", "Required");
         Assert.Contains("name=\"HasMenB\" type=\"hidden\" value=\"True\"", page);
         Assert.Equal(0L, Count("AVPSAgeGoals"));
-        page = await Answer(browser, page, AgeGoals(true));
+        page = await browser.Answer(page, AgeGoals(true));
 
-        page = await Answer(browser, page, [.. Discussion(true), ("MDisc_MenB", ""), ("FRec_MenB", "")]);
+        page = await browser.Answer(page, [.. Discussion(true), ("MDisc_MenB", ""), ("FRec_MenB", "")]);
         Assert.Contains("<h2>Discussing Vaccines</h2>", page);
         AssertMessage(page, "MDisc_MenB", "Required");
         AssertMessage(page, "FRec_MenB", "Required");
         Assert.Equal(0L, Count("AVPSDiscussions"));
-        page = await Answer(browser, page, Discussion(true));
+        page = await browser.Answer(page, Discussion(true));
 
-        page = await Answer(browser, page, [.. WellVisit11, .. Staff("Nurse"), ("VaccTimePct", ""), ("RecomConf_HPV", "")]);
+        page = await browser.Answer(page, [.. WellVisit11, .. Staff("Nurse"), ("VaccTimePct", ""), ("RecomConf_HPV", "")]);
         Assert.Contains("<h2>The 11-12 Year Old Well Visit</h2>", page);
         AssertMessage(page, "VaccTimePct", "Required");
         AssertMessage(page, "RecomConf_HPV", "Required");
         Assert.Equal(0L, Count("AVPS11To12WellVisit") + Count("AVPS11To12EmployeeInteraction"));
-        page = await Answer(browser, page, WellVisit11);
+        page = await browser.Answer(page, WellVisit11);
 
-        page = await Answer(browser, page, [.. WellVisit16(true), .. Staff("Nurse"), ("MenBRecCt", "7")]);
+        page = await browser.Answer(page, [.. WellVisit16(true), .. Staff("Nurse"), ("MenBRecCt", "7")]);
         Assert.Contains("<h2>The 16 Year Old Well Visit</h2>", page);
         AssertMessage(page, "MenBRecCt", "between 0 and 5");
-        page = await Answer(browser, page, [.. WellVisit16(true), ("MenBRecCt", ""), ("RecomConf_MenB", "")]);
+        page = await browser.Answer(page, [.. WellVisit16(true), ("MenBRecCt", ""), ("RecomConf_MenB", "")]);
         AssertMessage(page, "MenBRecCt", "Required");
         AssertMessage(page, "RecomConf_MenB", "Required");
         Assert.Equal(0L, Count("AVPS16WellVisit") + Count("AVPS16EmployeeInteraction"));
         Assert.Equal(0L, app.Scalar("SELECT Active FROM Providers WHERE ProviderId = @p0", providerId));
-        page = await Answer(browser, page, WellVisit16(true));
+        page = await browser.Answer(page, WellVisit16(true));
         Assert.Contains("<h2>Thank You</h2>", page);
     }
 }

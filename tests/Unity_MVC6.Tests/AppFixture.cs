@@ -110,6 +110,22 @@ public sealed class Browser
         return await Post(action, fields.Select(f => KeyValuePair.Create(f.Name, f.Value)).Append(KeyValuePair.Create("__RequestVerificationToken", token)));
     }
 
+    /// <summary>Posts the page's form to its action with its hidden fields (token, ProviderId, HasMenB, unticked boxes) and the answers,
+    /// each of which must be a field of the page.</summary>
+    public async Task<string> Answer(string page, params (string Name, string Value)[] answers)
+    {
+        var action = Regex.Match(page, "<form action=\"([^\"]*)\"").Groups[1].Value;
+        var fields = new Dictionary<string, string>();
+        foreach (Match hidden in Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>"))
+            fields.TryAdd(Regex.Match(hidden.Value, "name=\"([^\"]*)\"").Groups[1].Value, WebUtility.HtmlDecode(Regex.Match(hidden.Value, "value=\"([^\"]*)\"").Groups[1].Value));
+        foreach (var (name, value) in answers)
+        {
+            Assert.Contains($"name=\"{name}\"", page);
+            fields[name] = value;
+        }
+        return await Post(action, fields);
+    }
+
     public Task<string> SignIn(string user, string password) => Submit("/Authentication/Login", "/Authentication/Login", ("Username", user), ("Password", password));
 
     public static string Token(string page) => Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]*)\"").Groups[1].Value;

@@ -1,4 +1,3 @@
-using System.Net;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -23,15 +22,6 @@ public class SurveyTests(AppFixture app)
             ("SelectedPractice", practiceId.ToString()), ("SelectedProvider", providerId.ToString()), ("SelectedAge", surveyAgeId.ToString()));
         Assert.Contains("Code generated", page);
         return (browser, Convert.ToInt64(app.Scalar("SELECT SurveyCodeId FROM SurveyCodes WHERE ProviderId = @p0", providerId)), name);
-    }
-
-    /// <summary>Posts the form of a page as a browser would: the answers given, then the page's hidden fields
-    /// (anti-forgery token, SurveyCodeId..., the "false" of each check box).</summary>
-    static Task<string> Answer(Browser browser, string page, string action, params (string Name, string Value)[] answers)
-    {
-        var hidden = Regex.Matches(page, "<input[^>]*type=\"hidden\"[^>]*>").Select(m => KeyValuePair.Create(
-            Regex.Match(m.Value, "name=\"([^\"]*)\"").Groups[1].Value, WebUtility.HtmlDecode(Regex.Match(m.Value, "value=\"([^\"]*)\"").Groups[1].Value)));
-        return browser.Post(action, answers.Select(a => KeyValuePair.Create(a.Name, a.Value)).Concat(hidden).ToList());
     }
 
     /// <summary>The validation message shown for a key ("" when the page has its place but no message, null when it has no place).</summary>
@@ -93,14 +83,14 @@ public class SurveyTests(AppFixture app)
         Assert.Contains("<h2>Demographics</h2>", demographics);
         Assert.Equal(1L, app.Scalar("SELECT PatientStarted FROM SurveyCodes WHERE SurveyCodeId = @p0", codeId));
 
-        var parent = await Answer(browser, demographics, "/Survey/PostDualDemographics",
+        var parent = await browser.Answer(demographics,
             ("SelectedParentGender", "2"), ("ParentAge", "41"), ("ParentWhite", "true"), ("ParentOther", "true"), ("ParentOtherExplanation", "Mixed"),
             ("SelectedChildGender", "1"), ("ChildAge", "16"), ("ChildAsian", "true"));
         Assert.Contains("<h2>Parent Survey</h2>", parent);
         Assert.Contains("name=\"MenBRecommended\"", parent); // the "16" age asks about MenB
 
         // two shots recommended: the order of the others is left empty
-        var done = await Answer(browser, parent, "/Survey/PostDualParent",
+        var done = await browser.Answer(parent,
             ("TdapRecommended", "true"), ("MenBRecommended", "true"), ("TdapOrder", "1"), ("MenACWYOrder", ""), ("MenBOrder", "2"), ("HPVOrder", ""),
             ("ShotRecommendation", "b"), ("ShotImpression", "a"), ("AllShotsRecommended", "Y"), ("AskProviderQuestions", "N"),
             ("TdapReceived", "true"), ("MenBNotReceivedReason", "e"), ("EverDelayed", "N"), ("CanDiscuss", "Y"));
@@ -137,10 +127,10 @@ public class SurveyTests(AppFixture app)
             ("AskProviderQuestions", "Y"), ("QuestionEffectiveness", "d"), ("TdapReceived", "true"), ("HPVReceived", "true"),
             ("MenBNotReceivedReason", "c"), ("MenBWorriedAboutSafetyReason", "Fainting")];
         // the hesitation forgotten: the page comes back, still with the practice's MenB questions
-        var again = await Answer(browser, survey, "/Survey/PostDualProvider", answers);
+        var again = await browser.Answer(survey, answers);
         Assert.Equal("Required", Message(again, "OverallHesitation"));
         Assert.Contains("name=\"MenBRecommended\"", again);
-        var done = await Answer(browser, again, "/Survey/PostDualProvider", [.. answers, ("OverallHesitation", "b")]);
+        var done = await browser.Answer(again, [.. answers, ("OverallHesitation", "b")]);
         Assert.Contains("<h2>Thank You</h2>", done);
 
         Assert.Equal(new object[] { 1L, 0L, 1L, 1L, 2L, "Y", 2L, DBNull.Value, 3L, 1L, "N", "Y", "Y", "d", 1L, 0L, "c", "Fainting", "b" }, app.Rows(
@@ -162,7 +152,7 @@ public class SurveyTests(AppFixture app)
 
         // demographics: no race, no age
         var demographics = await browser.Get($"/Survey/GeneratePatientSurvey?SurveyCodeId={codeId}");
-        var page = await Answer(browser, demographics, "/Survey/PostDualDemographics", ("SelectedParentGender", "1"), ("ParentAge", ""), ("SelectedChildGender", "1"), ("ChildAge", "12"), ("ChildOther", "true"));
+        var page = await browser.Answer(demographics, ("SelectedParentGender", "1"), ("ParentAge", ""), ("SelectedChildGender", "1"), ("ChildAge", "12"), ("ChildOther", "true"));
         Assert.Contains("<h2>Demographics</h2>", page);
         Assert.Equal("Required", Message(page, "ParentRaceValidation"));
         Assert.Equal("Required", Message(page, "ParentAge"));
@@ -171,20 +161,20 @@ public class SurveyTests(AppFixture app)
         Assert.Equal(0L, app.Scalar("SELECT COUNT(*) FROM DualDemographics WHERE SurveyCodeId = @p0", codeId));
         Assert.Equal(0L, app.Scalar("SELECT COUNT(*) FROM DualChildRaces WHERE SurveyCodeId = @p0", codeId));
 
-        var parent = await Answer(browser, page, "/Survey/PostDualDemographics", ("SelectedParentGender", "1"), ("ParentAge", "40"), ("ParentAsian", "true"), ("SelectedChildGender", "1"), ("ChildAge", "12"), ("ChildAsian", "true"));
+        var parent = await browser.Answer(page, ("SelectedParentGender", "1"), ("ParentAge", "40"), ("ParentAsian", "true"), ("SelectedChildGender", "1"), ("ChildAge", "12"), ("ChildAsian", "true"));
         Assert.Contains("<h2>Parent Survey</h2>", parent);
         Assert.DoesNotContain("MenBRecommended", parent); // no MenB for 11-12
 
         // parent, one shot recommended and not received
-        page = await Answer(browser, parent, "/Survey/PostDualParent", ("HPVRecommended", "true"), ("AllShotsRecommended", "Y"), ("AskProviderQuestions", "Y"));
+        page = await browser.Answer(parent, ("HPVRecommended", "true"), ("AllShotsRecommended", "Y"), ("AskProviderQuestions", "Y"));
         Assert.Contains("<h2>Parent Survey</h2>", page);
         foreach (var key in new[] { "QuestionEffectiveness", "HPVNotReceivedReason", "EverDelayed", "CanDiscuss" }) Assert.Equal("Required", Message(page, key));
         Assert.Equal("", Message(page, "ShotRecommendation")); // asked only when two or more are recommended
 
         // parent, two shots recommended: orders missing, then the same order twice
-        page = await Answer(browser, page, "/Survey/PostDualParent", ("TdapRecommended", "true"), ("HPVRecommended", "true"), ("TdapReceived", "true"), ("HPVReceived", "true"));
+        page = await browser.Answer(page, ("TdapRecommended", "true"), ("HPVRecommended", "true"), ("TdapReceived", "true"), ("HPVReceived", "true"));
         foreach (var key in new[] { "TdapOrder", "HPVOrder", "ShotRecommendation", "ShotImpression", "AllShotsRecommended", "AskProviderQuestions" }) Assert.Equal("Required", Message(page, key));
-        page = await Answer(browser, page, "/Survey/PostDualParent", ("TdapRecommended", "true"), ("HPVRecommended", "true"), ("TdapOrder", "1"), ("HPVOrder", "1"),
+        page = await browser.Answer(page, ("TdapRecommended", "true"), ("HPVRecommended", "true"), ("TdapOrder", "1"), ("HPVOrder", "1"),
             ("ShotRecommendation", "a"), ("ShotImpression", "b"), ("AllShotsRecommended", "Y"), ("AskProviderQuestions", "N"), ("TdapReceived", "true"), ("HPVReceived", "true"));
         Assert.Equal("Invalid", Message(page, "ShotOrder"));
         Assert.Equal(0L, app.Scalar("SELECT COUNT(*) FROM DualParentSurveys WHERE SurveyCodeId = @p0", codeId));
@@ -194,7 +184,7 @@ public class SurveyTests(AppFixture app)
         browser = await app.SignedIn();
         var provider = await browser.Get($"/Survey/GenerateProviderSurvey?SurveyCodeId={codeId}");
         Assert.DoesNotContain("MenBRecommended", provider); // the practice has no MenB
-        page = await Answer(browser, provider, "/Survey/PostDualProvider", ("TdapRecommended", "true"), ("MenACWYRecommended", "true"), ("TdapOrder", "1"), ("MenACWYOrder", "2"),
+        page = await browser.Answer(provider, ("TdapRecommended", "true"), ("MenACWYRecommended", "true"), ("TdapOrder", "1"), ("MenACWYOrder", "2"),
             ("TdapNotReceivedReason", "b"), ("TdapVaccineNotRecommendedReason", new string('x', 101)), ("MenACWYNotReceivedReason", "c"));
         Assert.Contains("<h2>Provider Survey</h2>", page);
         Assert.Equal("Must be less than 100 characters", Message(page, "TdapVaccineNotRecommendedReason"));
