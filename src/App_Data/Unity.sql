@@ -333,7 +333,7 @@ CREATE TABLE "Providers" (
   "AddressLine2" nvarchar NULL,
   "City" nvarchar NULL,
   "StateId" int NOT NULL,
-  "Zip" int NOT NULL,
+  "Zip" nvarchar NOT NULL,
   "Email" nvarchar NULL,
   "WorkPhone" nvarchar NULL,
   "Active" bit NOT NULL,

@@ -25,7 +25,7 @@ namespace Unity_MVC6.Business
             return MvcHtmlString.Create(retVal);
         }
 
-        public static string ImageLink(
+        public static MvcHtmlString ImageLink(
     this HtmlHelper htmlHelper,
     string imgSrc,
     string alt,
@@ -42,6 +42,8 @@ namespace Unity_MVC6.Business
 
             imgBuilder.MergeAttribute("src", imgSrc);
             imgBuilder.MergeAttribute("id", htmlAttribute);
+            imgBuilder.MergeAttribute("alt", alt);
+            imgBuilder.MergeAttributes(HtmlHelper.AnonymousObjectToHtmlAttributes(imgHtmlAttributes));
 
             var url = urlHelper.Action(actionName, controllerName, routeValues);
             linkBuilder.MergeAttribute("href", url);
@@ -50,7 +52,7 @@ namespace Unity_MVC6.Business
 
             imgBuilder.MergeAttribute("id", htmlAttribute);
 
-            return linkBuilder.ToString();
+            return MvcHtmlString.Create(linkBuilder.ToString());
 
         }
         

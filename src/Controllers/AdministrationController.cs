@@ -207,7 +207,7 @@ namespace Unity_MVC6.Controllers
 
                 //It is assumed the user edited will only have one role
                 UserRoleNames = Roles.GetRolesForUser(DetailedUser.Username);
-                if (UserRoleNames == null)
+                if (UserRoleNames == null || UserRoleNames.Length == 0)
                 {
                     throw new Exception("No role found");
                 }
@@ -272,14 +272,14 @@ namespace Unity_MVC6.Controllers
                     throw new Exception("No user roles found");
                 }
 
-                //Delete the users' existing roles
-                Roles.RemoveUserFromRoles(EditedUser.Username, UserRoleNames);
-
                 Role = Repository.Get.Role(InboundModel.SelectedRole, out Message);
                 if (!string.IsNullOrEmpty(Message))
                 {
                     throw new Exception(Message);
                 }
+
+                //Delete the users' existing roles
+                Roles.RemoveUserFromRoles(EditedUser.Username, UserRoleNames);
 
                 if (InboundModel.Active)
                 {
@@ -336,6 +336,7 @@ namespace Unity_MVC6.Controllers
         {
             var Message = string.Empty;
             var Role=new webpages_Roles();
+            var TemporaryPassword = System.Web.Helpers.Crypto.GenerateSalt(9);
 
             try
             {
@@ -344,7 +345,13 @@ namespace Unity_MVC6.Controllers
                     return RedirectToAction("Administration");
                 }
 
-                WebMatrix.WebData.WebSecurity.CreateUserAndAccount(InboundModel.Username, "TEMPORARY_PASSWORD_PLACEHOLDER",
+                Role = Repository.Get.Role(InboundModel.SelectedRole, out Message);
+                if (!string.IsNullOrEmpty(Message))
+                {
+                    throw new Exception(Message);
+                }
+
+                WebMatrix.WebData.WebSecurity.CreateUserAndAccount(InboundModel.Username, TemporaryPassword,
                                                                     new
                                                                     {
                                                                         FirstName = InboundModel.FirstName,
@@ -355,12 +362,6 @@ namespace Unity_MVC6.Controllers
                                                                         CreateUserId = WebMatrix.WebData.WebSecurity.CurrentUserName
                                                                     }
                                                                     );
-
-                Role = Repository.Get.Role(InboundModel.SelectedRole, out Message);
-                if (!string.IsNullOrEmpty(Message))
-                {
-                    throw new Exception(Message);
-                }
 
                 //Place user into their role
                 Roles.AddUserToRole(InboundModel.Username, Role.RoleName);
@@ -373,7 +374,7 @@ namespace Unity_MVC6.Controllers
                 return View("AddUser", InboundModel);
             }
 
-            Success("User added",false);
+            Success("User added with temporary password " + TemporaryPassword, false);
             return RedirectToAction("Administration");
         }
         #endregion
@@ -851,7 +852,7 @@ namespace Unity_MVC6.Controllers
                 }
                 DetailedProvider.City = InboundModel.City;
                 DetailedProvider.StateId = InboundModel.SelectedState;
-                DetailedProvider.Zip = Convert.ToInt32(InboundModel.Zip);
+                DetailedProvider.Zip = InboundModel.Zip;
                 DetailedProvider.WorkPhone = InboundModel.WorkPhone;
                 DetailedProvider.Email = InboundModel.Email;
                 DetailedProvider.Active = InboundModel.Active;
@@ -867,6 +868,7 @@ namespace Unity_MVC6.Controllers
                 Danger(be.Message, false);
                 InboundModel = new EditProviderModel();
                 InboundModel.PracticeList = Repository.GetAll.Practices(Repository.Status.Active, out Message);
+                InboundModel.StateList = Repository.GetAll.States(Repository.Status.Active, out Message);
                 return View("EditProvider", InboundModel);
             }
 

@@ -43,7 +43,7 @@ namespace Unity_MVC6.Models
         public int StateId { get; set; }
         [Display(Name = "Zip / Postal code")]
         [Required(ErrorMessage = "* Required")]
-        public int Zip { get; set; }
+        public string Zip { get; set; }
         [Display(Name = "Email")]
         [Required(ErrorMessage = "* Required")]
         public string Email { get; set; }

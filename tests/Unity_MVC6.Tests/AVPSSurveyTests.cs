@@ -15,7 +15,7 @@ public class AVPSSurveyTests(AppFixture app)
 
     static (string, string)[] ContactInfo(long practiceId, string lastName) =>
         [("SelectedPractice", practiceId.ToString()), ("FirstName", "Pat"), ("LastName", lastName), ("Title", "MD"), ("AddressLine1", "1 Main St"),
-         ("AddressLine2", ""), ("City", "Springfield"), ("SelectedState", "5"), ("Zip", "12345"), ("WorkPhone", "555-0100"), ("Email", "pat@example.com")];
+         ("AddressLine2", ""), ("City", "Springfield"), ("SelectedState", "5"), ("Zip", "02134"), ("WorkPhone", "555-0100"), ("Email", "pat@example.com")];
 
     static string[] Vaccines(bool menB, params string[] vaccines) => menB ? [.. vaccines, "MenB"] : vaccines;
 
@@ -110,7 +110,7 @@ public class AVPSSurveyTests(AppFixture app)
         Assert.Equal("/Survey/CompleteAVPSSurvey", browser.LastUrl.AbsolutePath);
         Assert.Equal("Active", await GridStatus("AvpsMenB"));
 
-        Assert.Equal(new[] { "Pat|MD|1 Main St|Springfield|5|12345|555-0100|pat@example.com|AvpsMenB Practice" },
+        Assert.Equal(new[] { "Pat|MD|1 Main St|Springfield|5|02134|555-0100|pat@example.com|AvpsMenB Practice" },
             app.Rows("SELECT FirstName || '|' || Title || '|' || AddressLine1 || '|' || City || '|' || StateId || '|' || Zip || '|' || WorkPhone || '|' || Email || '|' || Practice1 FROM Providers JOIN Practices USING (PracticeId) WHERE ProviderId = @p0", providerId).Select(r => (string)r[0]));
         Assert.Equal(new[] { "2|45|15|7" }, app.Rows("SELECT GenderId || '|' || Age || '|' || PracticeYears || '|' || ClinicYears FROM AVPSDemographics WHERE ProviderId = @p0", providerId).Select(r => (string)r[0]));
         Assert.Equal(new[] { "3|", "7|Mixed" }, app.Rows("SELECT RaceId || '|' || IFNULL(OtherExplanation, '') FROM ProviderRaces WHERE ProviderId = @p0 ORDER BY RaceId", providerId).Select(r => (string)r[0]));
@@ -196,6 +196,7 @@ public class AVPSSurveyTests(AppFixture app)
         AssertMessage(page, "MenBRecCt", "Required");
         AssertMessage(page, "RecomConf_MenB", "Required");
         Assert.Equal(0L, Count("AVPS16WellVisit") + Count("AVPS16EmployeeInteraction"));
+        Assert.Contains("This survey has not been completed.", await browser.Get($"/Survey/CompleteAVPSSurvey?ProviderId={providerId}"));
         Assert.Equal(0L, app.Scalar("SELECT Active FROM Providers WHERE ProviderId = @p0", providerId));
         page = await browser.Answer(page, WellVisit16(true));
         Assert.Contains("<h2>Thank You</h2>", page);

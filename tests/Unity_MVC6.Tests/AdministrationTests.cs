@@ -10,8 +10,6 @@ namespace Unity_MVC6.Tests;
 [Collection("App")]
 public class AdministrationTests(AppFixture app)
 {
-    const string TemporaryPassword = "TEMPORARY_PASSWORD_PLACEHOLDER"; // what AddUser passes to CreateUserAndAccount
-
 
     /// <summary>Opens a page and posts its form, to the form's own action, with the fields given.</summary>
     static async Task<string> Send(Browser browser, string page, params (string Name, string Value)[] fields)
@@ -20,13 +18,13 @@ public class AdministrationTests(AppFixture app)
         return await browser.Submit(page, action, fields);
     }
 
-    /// <summary>Adds an Administrator through the Add User page and returns the grid row found by searching its email.</summary>
-    static async Task<JsonElement> AddUser(Browser admin, string username)
+    /// <summary>Adds an Administrator through the Add User page; returns the grid row found by searching its email, and the temporary password shown.</summary>
+    static async Task<(JsonElement Row, string Password)> AddUser(Browser admin, string username)
     {
         var page = await Send(admin, "/Administration/AddUser", ("Username", username), ("FirstName", "First" + username),
             ("LastName", "Last" + username), ("Email", username + "@localhost"), ("SelectedRole", "1"), ("Active", "true"), ("Active", "false"), ("Command", "Save"));
-        Assert.Contains("User added", page);
-        return Assert.Single(await Grid(admin, "PopulateUserGridData", username + "@localhost"));
+        var password = WebUtility.HtmlDecode(Regex.Match(page, "User added with temporary password (\\S+)").Groups[1].Value);
+        return (Assert.Single(await Grid(admin, "PopulateUserGridData", username + "@localhost")), password);
     }
 
     static Task<string> MakeInactive(Browser admin, JsonElement user)
@@ -50,16 +48,22 @@ public class AdministrationTests(AppFixture app)
     {
         var admin = await app.SignedIn();
         var name = AppFixture.Unique("added");
-        var row = await AddUser(admin, name);
+        var (row, password) = await AddUser(admin, name);
         Assert.Equal("Administrator", row.GetProperty("Role").GetString());
         Assert.Equal("Active", row.GetProperty("Status").GetString());
 
-        await app.SignedIn(name, TemporaryPassword);
+        await app.SignedIn(name, password);
+        Assert.Contains("Invalid Credentials", await app.NewBrowser().SignIn(name, "TEMPORARY_PASSWORD_PLACEHOLDER"));
+        Assert.NotEqual(password, (await AddUser(admin, name + "b")).Password);
 
         var again = await Send(admin, "/Administration/AddUser", ("Username", name), ("SelectedRole", "1"), ("Command", "Save"));
         Assert.Contains("alert-danger", again);
         Assert.Contains("<h2>Add User</h2>", again);
         Assert.Equal(1L, app.Scalar("SELECT COUNT(*) FROM Users WHERE Username = @p0", name));
+
+        // no role chosen: no account is made
+        Assert.Contains("Role not found", await Send(admin, "/Administration/AddUser", ("Username", name + "c"), ("SelectedRole", "0"), ("Command", "Save")));
+        Assert.Equal(0L, app.Scalar("SELECT COUNT(*) FROM Users WHERE Username = @p0", name + "c"));
     }
 
     [Fact]
@@ -67,15 +71,18 @@ public class AdministrationTests(AppFixture app)
     {
         var admin = await app.SignedIn();
         var name = AppFixture.Unique("inactive");
-        var user = await AddUser(admin, name);
+        var (user, password) = await AddUser(admin, name);
 
         var edit = await admin.Get("/Administration/EditUser?UserId=" + user.GetProperty("UserId").GetInt32());
         Assert.Contains($"value=\"Last{name}\"", edit);
+        var url = "/Administration/EditUser?UserId=" + user.GetProperty("UserId").GetInt32();
+        Assert.Contains("Role not found", await Send(admin, url, ("FirstName", "X"), ("SelectedRole", "0"), ("Active", "true"), ("Command", "Save")));
+        Assert.Equal("Administrator", Assert.Single(await Grid(admin, "PopulateUserGridData", name)).GetProperty("Role").GetString());
         Assert.Contains("User saved", await MakeInactive(admin, user));
         Assert.Equal("Disabled", app.Scalar("SELECT r.RoleName FROM webpages_UsersInRoles ur JOIN webpages_Roles r ON r.RoleId = ur.RoleId JOIN Users u ON u.UserId = ur.UserId WHERE u.Username = @p0", name));
         Assert.Equal("Inactive", Assert.Single(await Grid(admin, "PopulateUserGridData", name)).GetProperty("Status").GetString());
 
-        var page = await app.NewBrowser().SignIn(name, TemporaryPassword);
+        var page = await app.NewBrowser().SignIn(name, password);
         Assert.Contains("Account Disabled", page);
         Assert.DoesNotContain("Invalid Credentials", page);
 
@@ -128,16 +135,17 @@ public class AdministrationTests(AppFixture app)
         Assert.Contains("value=\"1 Main St\"", edit);
         Assert.Contains($"<option selected=\"selected\" value=\"{practiceId}\">", edit);
         var fields = new[] { ("SelectedPractice", practiceId.ToString()), ("FirstName", "Pat"), ("LastName", last), ("Title", "DO"), ("AddressLine1", "2 Oak Ave"),
-            ("AddressLine2", ""), ("City", "Shelbyville"), ("SelectedState", "3"), ("Zip", "54321"), ("WorkPhone", "555-555-0199"), ("Email", "pat2@localhost"),
+            ("AddressLine2", ""), ("City", "Shelbyville"), ("SelectedState", "3"), ("Zip", "02134"), ("WorkPhone", "555-555-0199"), ("Email", "pat2@localhost"),
             ("Active", "true"), ("Active", "false"), ("Command", "Save") };
         Assert.Contains("Provider saved", await Send(admin, url, fields));
         var saved = app.Rows("SELECT Title, AddressLine1, AddressLine2, City, StateId, Zip, WorkPhone, Email, Active FROM Providers WHERE ProviderId = @p0", providerId).Single();
-        Assert.Equal(new object[] { "DO", "2 Oak Ave", "", "Shelbyville", 3L, 54321L, "555-555-0199", "pat2@localhost", 1L }, saved);
+        Assert.Equal(new object[] { "DO", "2 Oak Ave", "", "Shelbyville", 3L, "02134", "555-555-0199", "pat2@localhost", 1L }, saved);
 
-        var badZip = await Send(admin, url, fields.Select(f => f.Item1 == "Zip" ? ("Zip", "not a zip") : f).ToArray());
-        Assert.Contains("alert-danger", badZip);
-        Assert.Contains("<h2>Edit Provider</h2>", badZip);
-        Assert.Equal(54321L, app.Scalar("SELECT Zip FROM Providers WHERE ProviderId = @p0", providerId));
+        var noTitle = await Send(admin, url, fields.Select(f => f.Item1 == "Title" ? ("Title", "") : f).ToArray());
+        Assert.Contains("alert-danger", noTitle);
+        Assert.Contains("<h2>Edit Provider</h2>", noTitle);
+        Assert.Contains("<option selected=\"selected\" value=\"3\">", noTitle);
+        Assert.Equal("DO", app.Scalar("SELECT Title FROM Providers WHERE ProviderId = @p0", providerId));
     }
 
     [Fact]
@@ -221,8 +229,8 @@ public class AdministrationTests(AppFixture app)
         Assert.Contains("<h2>Reports</h2>", await admin.Get("/Report/Reports"));
 
         var name = AppFixture.Unique("reports");
-        var user = await AddUser(admin, name);
-        var session = await app.SignedIn(name, TemporaryPassword);
+        var (user, password) = await AddUser(admin, name);
+        var session = await app.SignedIn(name, password);
         Assert.Contains("User saved", await MakeInactive(admin, user));
 
         var page = await session.Get("/Report/Reports");

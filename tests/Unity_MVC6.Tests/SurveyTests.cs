@@ -90,11 +90,14 @@ public class SurveyTests(AppFixture app)
         Assert.Contains("name=\"MenBRecommended\"", parent); // the "16" age asks about MenB
 
         // two shots recommended: the order of the others is left empty
-        var done = await browser.Answer(parent,
-            ("TdapRecommended", "true"), ("MenBRecommended", "true"), ("TdapOrder", "1"), ("MenACWYOrder", ""), ("MenBOrder", "2"), ("HPVOrder", ""),
+        (string, string)[] answers = [("TdapRecommended", "true"), ("MenBRecommended", "true"), ("TdapOrder", "1"), ("MenACWYOrder", ""), ("MenBOrder", "2"), ("HPVOrder", ""),
             ("ShotRecommendation", "b"), ("ShotImpression", "a"), ("AllShotsRecommended", "Y"), ("AskProviderQuestions", "N"),
-            ("TdapReceived", "true"), ("MenBNotReceivedReason", "e"), ("EverDelayed", "N"), ("CanDiscuss", "Y"));
+            ("TdapReceived", "true"), ("MenBNotReceivedReason", "e"), ("EverDelayed", "N"), ("CanDiscuss", "Y")];
+        var done = await browser.Answer(parent, answers);
         Assert.Contains("<h2>Thank You</h2>", done);
+        // the page sent again (back in the browser) is refused: the survey is completed
+        Assert.Contains("This survey is not open.", await browser.Answer(parent, answers));
+        Assert.Equal(1L, app.Scalar("SELECT COUNT(*) FROM DualParentSurveys WHERE SurveyCodeId = @p0", codeId));
 
         Assert.Equal(new object[] { 2L, 41L, 1L, 16L }, app.Rows("SELECT ParentGenderId, ParentAge, ChildGenderId, ChildAge FROM DualDemographics WHERE SurveyCodeId = @p0", codeId).Single());
         Assert.Equal(new[] { "5:", "7:Mixed" }, app.Rows("SELECT RaceId || ':' || IFNULL(OtherExplanation, '') FROM DualParentRaces WHERE SurveyCodeId = @p0 ORDER BY RaceId", codeId).Select(r => (string)r[0]));
@@ -132,6 +135,7 @@ public class SurveyTests(AppFixture app)
         Assert.Contains("name=\"MenBRecommended\"", again);
         var done = await browser.Answer(again, [.. answers, ("OverallHesitation", "b")]);
         Assert.Contains("<h2>Thank You</h2>", done);
+        Assert.Contains("This survey is not open.", await browser.Answer(again, [.. answers, ("OverallHesitation", "b")]));
 
         Assert.Equal(new object[] { 1L, 0L, 1L, 1L, 2L, "Y", 2L, DBNull.Value, 3L, 1L, "N", "Y", "Y", "d", 1L, 0L, "c", "Fainting", "b" }, app.Rows(
             "SELECT TdapRecommended, MenACWYRecommended, MenBRecommended, HPVRecommended, HPVRecommendedDose, BelieveConsent, TdapOrder, MenACWYOrder, MenBOrder, HPVOrder, " +

@@ -1326,7 +1326,7 @@ namespace Unity_MVC6.Models
                     else
                     {
                         //show surveys that are complete
-                        l = u.SurveyCodes.Where(s => s.ProviderCompleted == true || s.PatientCompleted == true).ToList();
+                        l = u.SurveyCodes.Where(s => s.ProviderCompleted == true && s.PatientCompleted == true).ToList();
                     }
 
                     if (l == null)
@@ -1641,11 +1641,12 @@ namespace Unity_MVC6.Models
                 try
                 {
                     u = q.SurveyCodes.Where(sc => sc.UserId == UserId && sc.PracticeId == PracticeId && sc.ProviderId == ProviderId && sc.SurveyAgeId == AgeId && sc.ProviderStarted == false && sc.ProviderCompleted == false && sc.PatientStarted == false && sc.PatientCompleted == false).FirstOrDefault();
-                    if (u != null) { return true; }
+                    if (u != null) { q.Dispose(); return true; }
                 }
                 catch (Exception ex)
                 {
                     ErrorMessage = ex.Message;
+                    q.Dispose();
                     return false;
                 }
                 q.Dispose();

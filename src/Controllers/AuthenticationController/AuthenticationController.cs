@@ -32,7 +32,7 @@ namespace Unity_MVC6.Controllers
                 if (Roles.IsUserInRole(InboundModel.Username, "Disabled"))
                 {
                     Danger("Account Disabled");
-                    return View("Login", InboundModel);
+                    return View("Login", new AuthenticationModel { LoginModel = InboundModel });
                 }
                 else
                     auth = WebSecurity.Login(InboundModel.Username, InboundModel.Password, persistCookie: true);
@@ -41,7 +41,7 @@ namespace Unity_MVC6.Controllers
             if (!auth)
             {
                 Danger("Invalid Credentials", true);
-                return View("Login", InboundModel);
+                return View("Login", new AuthenticationModel { LoginModel = InboundModel });
             }
             else
             {

@@ -488,6 +488,16 @@ namespace Unity_MVC6.Controllers
 
                 if (ModelState.IsValid)
                 {
+                    SurveyCode SC = Models.Repository.Get.SurveyCode(InboundModel.SurveyCodeId, out strError);
+                    if (!string.IsNullOrEmpty(strError))
+                    {
+                        throw new Exception(strError);
+                    }
+                    if (SC.PatientStarted == false || SC.PatientCompleted == true)
+                    {
+                        throw new Exception("This survey is not open.");
+                    }
+
                     DPTS.SurveyCodeId = InboundModel.SurveyCodeId;
                     DPTS.ParentGenderId = InboundModel.SelectedParentGender;
                     DPTS.ParentAge = Convert.ToInt32(InboundModel.ParentAge);
@@ -1200,6 +1210,16 @@ namespace Unity_MVC6.Controllers
 
                 if (ModelState.IsValid)
                 {
+                    SC = Models.Repository.Get.SurveyCode(InboundModel.SurveyCodeId, out strError);
+                    if (!string.IsNullOrEmpty(strError))
+                    {
+                        throw new Exception(strError);
+                    }
+                    if (SC.ProviderStarted == false || SC.ProviderCompleted == true)
+                    {
+                        throw new Exception("This survey is not open.");
+                    }
+
                     DP.SurveyCodeId = InboundModel.SurveyCodeId;
                     DP.SurveyAgeId = InboundModel.SurveyAgeId;
 
@@ -1845,6 +1865,16 @@ namespace Unity_MVC6.Controllers
 
                 if (ModelState.IsValid)
                 {
+                    SC = Models.Repository.Get.SurveyCode(InboundModel.SurveyCodeId, out strError);
+                    if (!string.IsNullOrEmpty(strError))
+                    {
+                        throw new Exception(strError);
+                    }
+                    if (SC.PatientStarted == false || SC.PatientCompleted == true)
+                    {
+                        throw new Exception("This survey is not open.");
+                    }
+
                     DP.SurveyCodeId = InboundModel.SurveyCodeId;
                     DP.SurveyAgeId = InboundModel.SurveyAgeId;
 
@@ -2477,7 +2507,7 @@ namespace Unity_MVC6.Controllers
                     if (!string.IsNullOrEmpty(InboundModel.AddressLine2)) P.AddressLine2 = InboundModel.AddressLine2;
                     P.City = InboundModel.City;
                     P.StateId = InboundModel.SelectedState;
-                    P.Zip = Convert.ToInt32(InboundModel.Zip);
+                    P.Zip = InboundModel.Zip;
                     P.WorkPhone = InboundModel.WorkPhone;
                     P.Email = InboundModel.Email;
                     P.Active = false;
@@ -3330,6 +3360,7 @@ namespace Unity_MVC6.Controllers
                 return View("AVPSSurvey/AVPS16WellVisit", InboundModel);
             }
 
+            TempData["AVPSCompletedProviderId"] = InboundModel.ProviderId;
             return RedirectToAction("CompleteAVPSSurvey", InboundModel);
         }
 
@@ -3344,6 +3375,11 @@ namespace Unity_MVC6.Controllers
 
             try 
             {
+                if (!InboundModel.ProviderId.Equals(TempData["AVPSCompletedProviderId"]))
+                {
+                    throw new Exception("This survey has not been completed.");
+                }
+
                 P = Models.Repository.Get.Provider(InboundModel.ProviderId, out strError);
                 if (!string.IsNullOrEmpty(strError))
                 {
@@ -3361,6 +3397,7 @@ namespace Unity_MVC6.Controllers
             }
             catch (Exception ex)
             {
+                Danger(ex.Message, false);
                 return View("ThankYou");
             }
 
