@@ -73,9 +73,9 @@ public class AdministrationTests(AppFixture app)
         var name = AppFixture.Unique("inactive");
         var (user, password) = await AddUser(admin, name);
 
-        var edit = await admin.Get("/Administration/EditUser?UserId=" + user.GetProperty("UserId").GetInt32());
-        Assert.Contains($"value=\"Last{name}\"", edit);
         var url = "/Administration/EditUser?UserId=" + user.GetProperty("UserId").GetInt32();
+        var edit = await admin.Get(url);
+        Assert.Contains($"value=\"Last{name}\"", edit);
         Assert.Contains("Role not found", await Send(admin, url, ("FirstName", "X"), ("SelectedRole", "0"), ("Active", "true"), ("Command", "Save")));
         Assert.Equal("Administrator", Assert.Single(await Grid(admin, "PopulateUserGridData", name)).GetProperty("Role").GetString());
         Assert.Contains("User saved", await MakeInactive(admin, user));
