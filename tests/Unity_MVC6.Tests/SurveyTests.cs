@@ -133,9 +133,10 @@ public class SurveyTests(AppFixture app)
         var again = await browser.Answer(survey, answers);
         Assert.Equal("Required", Message(again, "OverallHesitation"));
         Assert.Contains("name=\"MenBRecommended\"", again);
-        var done = await browser.Answer(again, [.. answers, ("OverallHesitation", "b")]);
+        (string, string)[] completed = [.. answers, ("OverallHesitation", "b")];
+        var done = await browser.Answer(again, completed);
         Assert.Contains("<h2>Thank You</h2>", done);
-        Assert.Contains("This survey is not open.", await browser.Answer(again, [.. answers, ("OverallHesitation", "b")]));
+        Assert.Contains("This survey is not open.", await browser.Answer(again, completed));
 
         Assert.Equal(new object[] { 1L, 0L, 1L, 1L, 2L, "Y", 2L, DBNull.Value, 3L, 1L, "N", "Y", "Y", "d", 1L, 0L, "c", "Fainting", "b" }, app.Rows(
             "SELECT TdapRecommended, MenACWYRecommended, MenBRecommended, HPVRecommended, HPVRecommendedDose, BelieveConsent, TdapOrder, MenACWYOrder, MenBOrder, HPVOrder, " +
