@@ -9,30 +9,30 @@ namespace Unity_MVC6.Controllers
     {
         public void Success(string message,bool dismissable = false)
         {
-            AddAlert("success", message, dismissable);
+            AddAlert(AlertStyles.Success, message, dismissable);
         }
         public void Information(string message, bool dismissable = false)
         {
-            AddAlert("info", message, dismissable);
+            AddAlert(AlertStyles.Information, message, dismissable);
         }
         public void Warning(string message, bool dismissable = false)
         {
-            AddAlert("warning", message, dismissable);
+            AddAlert(AlertStyles.Warning, message, dismissable);
         }
         public void Danger(string message, bool dismissable = false)
         {
-            AddAlert("danger", message, dismissable);
+            AddAlert(AlertStyles.Danger, message, dismissable);
         }
 
         private void AddAlert(string alertStyle, string message, bool dismissable)
         {
-            List<Alert> alerts = TempData.ContainsKey("TempDataAlerts")
-                ? (List<Alert>)TempData["TempDataAlerts"]
+            List<Alert> alerts = TempData.ContainsKey(Alert.TempDataKey)
+                ? (List<Alert>)TempData[Alert.TempDataKey]
                 : new List<Alert>();
 
             alerts.Add(new Alert { AlertStyle = alertStyle, Message = message, Dismissable = dismissable });
 
-            TempData["TempDataAlerts"] = alerts;
+            TempData[Alert.TempDataKey] = alerts;
         }
     }
 }
