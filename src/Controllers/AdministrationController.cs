@@ -176,9 +176,9 @@ namespace Unity_MVC6.Controllers
 
                 return Json(rows, JsonRequestBehavior.AllowGet);
             }
-            catch (Exception pe)
+            catch (Exception ex)
             {
-                Response.Write(pe.Message);
+                Response.Write(ex.Message);
                 Response.Flush();
                 Response.End();
             }
@@ -227,9 +227,9 @@ namespace Unity_MVC6.Controllers
 
                 OutboundModel.RoleList = Repository.GetAll.Roles(Repository.Status.Active, out Message);
             }
-            catch (Exception ae)
+            catch (Exception ex)
             {
-                Danger(ae.Message, false);
+                Danger(ex.Message, false);
                 OutboundModel = new EditUserModel();
                 OutboundModel.RoleList = Repository.GetAll.Roles(Repository.Status.Active, out Message);
             }
@@ -296,9 +296,9 @@ namespace Unity_MVC6.Controllers
                     throw new Exception(Message);
                 }
             }
-            catch (Exception be)
+            catch (Exception ex)
             {
-                Danger(be.Message,false);
+                Danger(ex.Message,false);
                 InboundModel = new EditUserModel();
                 InboundModel.RoleList = Repository.GetAll.Roles(Repository.Status.Active, out Message);
                 return View("EditUser", InboundModel);
@@ -320,9 +320,9 @@ namespace Unity_MVC6.Controllers
                 OutboundModel.RoleList = Repository.GetAll.Roles(Repository.Status.Active, out Message);
                 OutboundModel.Active = true;
             }
-            catch (Exception fe)
+            catch (Exception ex)
             {
-                Danger(fe.Message, false);
+                Danger(ex.Message, false);
                 OutboundModel = new AddUserModel();
                 OutboundModel.RoleList = Repository.GetAll.Roles(Repository.Status.Active, out Message);
             }
@@ -366,9 +366,9 @@ namespace Unity_MVC6.Controllers
                 //Place user into their role
                 Roles.AddUserToRole(InboundModel.Username, Role.RoleName);
             }
-            catch (Exception ge)
+            catch (Exception ex)
             {
-                Danger(ge.Message,false);
+                Danger(ex.Message,false);
                 InboundModel = new AddUserModel();
                 InboundModel.RoleList = Repository.GetAll.Roles(Repository.Status.Active, out Message);
                 return View("AddUser", InboundModel);
@@ -486,9 +486,9 @@ namespace Unity_MVC6.Controllers
 
                 return Json(rows, JsonRequestBehavior.AllowGet);
             }
-            catch (Exception pe)
+            catch (Exception ex)
             {
-                Response.Write(pe.Message);
+                Response.Write(ex.Message);
                 Response.Flush();
                 Response.End();
             }
@@ -535,9 +535,9 @@ namespace Unity_MVC6.Controllers
                     throw new Exception(Message);
                 }
             }
-            catch (Exception ge)
+            catch (Exception ex)
             {
-                Danger(ge.Message, false);
+                Danger(ex.Message, false);
                 InboundModel = new AddPracticeModel();
                 return View("AddPractice", InboundModel);
             }
@@ -567,9 +567,9 @@ namespace Unity_MVC6.Controllers
                 OutboundModel.Active = DetailedPractice.Active;
 
             }
-            catch (Exception ae)
+            catch (Exception ex)
             {
-                Danger(ae.Message, false);
+                Danger(ex.Message, false);
                 OutboundModel = new EditPracticeModel();
             }
 
@@ -608,9 +608,9 @@ namespace Unity_MVC6.Controllers
                     throw new Exception(Message);
                 }
             }
-            catch (Exception be)
+            catch (Exception ex)
             {
-                Danger(be.Message, false);
+                Danger(ex.Message, false);
                 InboundModel = new EditPracticeModel();
                 return View("EditPractice", InboundModel);
             }
@@ -760,9 +760,9 @@ namespace Unity_MVC6.Controllers
 
                 return Json(rows, JsonRequestBehavior.AllowGet);
             }
-            catch (Exception pe)
+            catch (Exception ex)
             {
-                Response.Write(pe.Message);
+                Response.Write(ex.Message);
                 Response.Flush();
                 Response.End();
             }
@@ -795,7 +795,7 @@ namespace Unity_MVC6.Controllers
                 OutboundModel.AddressLine2 = DetailedProvider.AddressLine2;
                 OutboundModel.City = DetailedProvider.City;
                 OutboundModel.SelectedState = DetailedProvider.StateId;
-                OutboundModel.Zip = DetailedProvider.Zip.ToString();
+                OutboundModel.Zip = DetailedProvider.Zip;
                 OutboundModel.WorkPhone = DetailedProvider.WorkPhone;
                 OutboundModel.Active = DetailedProvider.Active;
                 OutboundModel.Email = DetailedProvider.Email;
@@ -804,9 +804,9 @@ namespace Unity_MVC6.Controllers
                 OutboundModel.PracticeList = Repository.GetAll.Practices(Repository.Status.Active, out Message);
                 OutboundModel.StateList = Repository.GetAll.States(Repository.Status.Active, out Message);
             }
-            catch (Exception ae)
+            catch (Exception ex)
             {
-                Danger(ae.Message, false);
+                Danger(ex.Message, false);
                 OutboundModel = new EditProviderModel();
                 OutboundModel.PracticeList = Repository.GetAll.Practices(Repository.Status.Active, out Message);
                 OutboundModel.StateList = Repository.GetAll.States(Repository.Status.Active, out Message);
@@ -863,9 +863,9 @@ namespace Unity_MVC6.Controllers
                     throw new Exception(Message);
                 }
             }
-            catch (Exception be)
+            catch (Exception ex)
             {
-                Danger(be.Message, false);
+                Danger(ex.Message, false);
                 InboundModel = new EditProviderModel();
                 InboundModel.PracticeList = Repository.GetAll.Practices(Repository.Status.Active, out Message);
                 InboundModel.StateList = Repository.GetAll.States(Repository.Status.Active, out Message);
@@ -886,19 +886,19 @@ namespace Unity_MVC6.Controllers
         public ActionResult EmailAVPSSurvey(SurveyAdministrationModel InboundModel)
         {
             string Message = string.Empty;
-            var Header = string.Empty;
-            var Footer = string.Empty;
+            var FromEmail = string.Empty;
+            var SurveyAddress = string.Empty;
             var Body = string.Empty;
             MailMessage Email = new MailMessage();
 
             try
             {
-                Header = ConfigurationManager.AppSettings["FromEmail"];
-                Footer = ConfigurationManager.AppSettings["AVPSSurveyAddress"];
+                FromEmail = ConfigurationManager.AppSettings["FromEmail"];
+                SurveyAddress = ConfigurationManager.AppSettings["AVPSSurveyAddress"];
 
                 try
                 {
-                    Body = Footer;
+                    Body = SurveyAddress;
                 }
                 catch
                 {
@@ -907,7 +907,7 @@ namespace Unity_MVC6.Controllers
 
                 try
                 {
-                    Email.From = new MailAddress(Header);
+                    Email.From = new MailAddress(FromEmail);
                     Email.To.Add(InboundModel.Email.Trim());
                     Email.Subject = "Adolescent Vaccination Parctices Survey";
                     Email.Body = Body.Trim();
@@ -934,9 +934,9 @@ namespace Unity_MVC6.Controllers
                     throw new Exception("SMTP Error Sending Email");
                 }
             }
-            catch (Exception ge)
+            catch (Exception ex)
             {
-                Danger(ge.Message, false);
+                Danger(ex.Message, false);
                 return View("Administration", InboundModel);
             }
 
