@@ -767,7 +767,7 @@ namespace Unity_MVC6.Controllers
 
             int id = -1;
             int recnumber = 0;
-            bool checkgender = false;
+            bool shotnotreceived = false;
             int first = 0;
             int second = 0;
             int third = 0;
@@ -848,37 +848,37 @@ namespace Unity_MVC6.Controllers
                         }
                     }
 
-                    checkgender = false;
+                    shotnotreceived = false;
                     if (InboundModel.TdapRecommended == true)
                     {
                         if (InboundModel.TdapReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenACWYRecommended == true)
                     {
                         if (InboundModel.MenACWYReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenBRecommended == true)
                     {
                         if (InboundModel.MenBReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.HPVRecommended == true)
                     {
                         if (InboundModel.HPVReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
 
-                    if (checkgender == true)
+                    if (shotnotreceived == true)
                     {
                         if (string.IsNullOrEmpty(InboundModel.OverallHesitation)) { ModelState.AddModelError("OverallHesitation", "Required"); }
                     }
@@ -1102,37 +1102,37 @@ namespace Unity_MVC6.Controllers
                         }
                     }
 
-                    checkgender = false;
+                    shotnotreceived = false;
                     if (InboundModel.TdapRecommended == true)
                     {
                         if (InboundModel.TdapReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenACWYRecommended == true)
                     {
                         if (InboundModel.MenACWYReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenBRecommended == true)
                     {
                         if (InboundModel.MenBReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.HPVRecommended == true)
                     {
                         if (InboundModel.HPVReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
 
-                    if (checkgender == true)
+                    if (shotnotreceived == true)
                     {
                         if (string.IsNullOrEmpty(InboundModel.OverallHesitation)) { ModelState.AddModelError("OverallHesitation", "Required"); }
                     }
@@ -1318,37 +1318,37 @@ namespace Unity_MVC6.Controllers
 
                         }
 
-                        checkgender = false;
+                        shotnotreceived = false;
                         if (InboundModel.TdapRecommended == true)
                         {
                             if (InboundModel.TdapReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenACWYRecommended == true)
                         {
                             if (InboundModel.MenACWYReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenBRecommended == true)
                         {
                             if (InboundModel.MenBReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.HPVRecommended == true)
                         {
                             if (InboundModel.HPVReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
 
-                        if (checkgender == true)
+                        if (shotnotreceived == true)
                         {
                             DP.OverallHesitation = InboundModel.OverallHesitation;
                         }
@@ -1463,37 +1463,37 @@ namespace Unity_MVC6.Controllers
                             }
                         }
 
-                        checkgender = false;
+                        shotnotreceived = false;
                         if (InboundModel.TdapRecommended == true)
                         {
                             if (InboundModel.TdapReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenACWYRecommended == true)
                         {
                             if (InboundModel.MenACWYReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenBRecommended == true)
                         {
                             if (InboundModel.MenBReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.HPVRecommended == true)
                         {
                             if (InboundModel.HPVReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
 
-                        if (checkgender == true)
+                        if (shotnotreceived == true)
                         {
                             DP.OverallHesitation = InboundModel.OverallHesitation;
                         }
@@ -1563,7 +1563,7 @@ namespace Unity_MVC6.Controllers
 
             int id = -1;
             int recnumber = 0;
-            bool checkgender = false;
+            bool shotnotreceived = false;
             int first = 0;
             int second = 0;
             int third = 0;
@@ -1636,42 +1636,42 @@ namespace Unity_MVC6.Controllers
                         }
                     }
 
-                    checkgender = false;
+                    shotnotreceived = false;
                     if (InboundModel.TdapRecommended == true)
                     {
                         if (InboundModel.TdapReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenACWYRecommended == true)
                     {
                         if (InboundModel.MenACWYReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenBRecommended == true)
                     {
                         if (InboundModel.MenBReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.HPVRecommended == true)
                     {
                         if (InboundModel.HPVReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
 
-                    if (checkgender == true)
+                    if (shotnotreceived == true)
                     {
                         if (string.IsNullOrEmpty(InboundModel.EverDelayed)) { ModelState.AddModelError("EverDelayed", "Required"); }
                         
                     }
-                    if (checkgender == true)
+                    if (shotnotreceived == true)
                     {
                         if (string.IsNullOrEmpty(InboundModel.CanDiscuss)) { ModelState.AddModelError("CanDiscuss", "Required"); }
 
@@ -1823,37 +1823,37 @@ namespace Unity_MVC6.Controllers
                         }
                     }
 
-                    checkgender = false;
+                    shotnotreceived = false;
                     if (InboundModel.TdapRecommended == true)
                     {
                         if (InboundModel.TdapReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenACWYRecommended == true)
                     {
                         if (InboundModel.MenACWYReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.MenBRecommended == true)
                     {
                         if (InboundModel.MenBReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
                     if (InboundModel.HPVRecommended == true)
                     {
                         if (InboundModel.HPVReceived == false)
                         {
-                            checkgender = true;
+                            shotnotreceived = true;
                         }
                     }
 
-                    if (checkgender == true)
+                    if (shotnotreceived == true)
                     {
                         if (string.IsNullOrEmpty(InboundModel.EverDelayed)) { ModelState.AddModelError("EverDelayed", "Required"); }
                         if (string.IsNullOrEmpty(InboundModel.CanDiscuss)) { ModelState.AddModelError("CanDiscuss", "Required"); }
@@ -1967,37 +1967,37 @@ namespace Unity_MVC6.Controllers
 
                         }
 
-                        checkgender = false;
+                        shotnotreceived = false;
                         if (InboundModel.TdapRecommended == true)
                         {
                             if (InboundModel.TdapReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenACWYRecommended == true)
                         {
                             if (InboundModel.MenACWYReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenBRecommended == true)
                         {
                             if (InboundModel.MenBReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.HPVRecommended == true)
                         {
                             if (InboundModel.HPVReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
 
-                        if (checkgender == true)
+                        if (shotnotreceived == true)
                         {
                             DP.EverDelayed = InboundModel.EverDelayed;
                             DP.CanDiscuss = InboundModel.CanDiscuss;
@@ -2104,37 +2104,37 @@ namespace Unity_MVC6.Controllers
                             }
                         }
 
-                        checkgender = false;
+                        shotnotreceived = false;
                         if (InboundModel.TdapRecommended == true)
                         {
                             if (InboundModel.TdapReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenACWYRecommended == true)
                         {
                             if (InboundModel.MenACWYReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.MenBRecommended == true)
                         {
                             if (InboundModel.MenBReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
                         if (InboundModel.HPVRecommended == true)
                         {
                             if (InboundModel.HPVReceived == false)
                             {
-                                checkgender = true;
+                                shotnotreceived = true;
                             }
                         }
 
-                        if (checkgender == true)
+                        if (shotnotreceived == true)
                         {
                             DP.EverDelayed = InboundModel.EverDelayed;
                             DP.CanDiscuss = InboundModel.CanDiscuss;
@@ -2188,7 +2188,6 @@ namespace Unity_MVC6.Controllers
 
         private DualProviderModel PopulateDualProviderLists(DualProviderModel DPM)
         {
-            KeyValuePair KVP = new KeyValuePair();
             ValueValuePair VVP = new ValueValuePair();
 
             DPM.QuestionEffectivenessList = new List<ValueValuePair>();
@@ -2311,7 +2310,6 @@ namespace Unity_MVC6.Controllers
 
         private DualParentModel PopulateDualParentLists(DualParentModel DPM)
         {
-            KeyValuePair KVP = new KeyValuePair();
             ValueValuePair VVP = new ValueValuePair();
 
             DPM.ShotRecommendationList = new List<ValueValuePair>();
@@ -3317,8 +3315,8 @@ namespace Unity_MVC6.Controllers
                     }
                     #endregion
 
-                    AVPS16.ACWYBoostRecCt = Convert.ToInt32(InboundModel.ACWYBoostRecCt);
-                    if (InboundModel.MenBRecCt != null) AVPS16.MenBRecCt = Convert.ToInt32(InboundModel.MenBRecCt);
+                    AVPS16.ACWYBoostRecCt = InboundModel.ACWYBoostRecCt ?? 0;
+                    if (InboundModel.MenBRecCt != null) AVPS16.MenBRecCt = InboundModel.MenBRecCt;
                     AVPS16.VaccTimePct = Convert.ToInt32(InboundModel.VaccTimePct);
                     AVPS16.VaccRecTimeId = InboundModel.SelectedVaccRecTimeId;
                     AVPS16.RecomConf_ACWY = InboundModel.RecomConf_ACWY ?? 0;
