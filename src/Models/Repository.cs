@@ -1573,7 +1573,6 @@ namespace Unity_MVC6.Models
             /// <returns></returns>
             public static string RoleForUser(string Username, out string ErrorMessage)
             {
-                UnityEntities u = new UnityEntities();
                 string[] rolenames = null;
                 string rolename = String.Empty;
                 ErrorMessage = String.Empty;
@@ -1595,7 +1594,6 @@ namespace Unity_MVC6.Models
                     ErrorMessage = e.Message;
                     rolename = String.Empty;
                 }
-                u.Dispose();
                 return rolename;
             }
 
